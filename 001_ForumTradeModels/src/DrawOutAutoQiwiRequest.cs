@@ -1,0 +1,48 @@
+using System;
+
+namespace ForumTrade.Models
+{
+    public class DrawOutAutoQiwiRequestContext
+    {
+        public string Id { get; set; }
+
+        /// <summary>
+        /// По какой апи был производ перевод. Toqt - tinkoff, Toqw - qiwi
+        /// </summary>
+        public string ApiName { get; set; }
+        public int DrawOutRequestId { get; set; }
+        public long TransactionId { get; set; }
+        public decimal ValueWithoutFee { get; set; }
+        public DateTime Created { get; set; }
+        public DrawOutQiwiStatusEnum Status { get; set; }
+    }
+
+    public class DrawOutAutoQiwiRequest
+    {
+        public DrawOutAutoQiwiRequest(DrawOutRequest request, decimal valueWithoutFee, string apiName)
+        {
+            Request = request;
+            Context = new DrawOutAutoQiwiRequestContext
+            {
+                Created = DateTime.Now,
+                ApiName = apiName,
+                DrawOutRequestId = request.Id,
+                Status = DrawOutQiwiStatusEnum.New,
+                ValueWithoutFee = valueWithoutFee,
+                Id = ((int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds).ToString()
+            };
+        }
+
+        public DrawOutAutoQiwiRequest(DrawOutRequest request, DrawOutAutoQiwiRequestContext context)
+        {
+            Request = request;
+            Context = context;
+        }
+
+        public string Id => Context.Id;
+
+        public DrawOutAutoQiwiRequestContext Context { get; }
+        public DrawOutRequest Request { get; }
+        public DateTime LastCheck { get; set; } = DateTime.MinValue;
+    }
+}
