@@ -1,3 +1,5 @@
+using static ForumTrade.Models.P2P;
+
 namespace ForumTrade.Models
 {
     public class Account

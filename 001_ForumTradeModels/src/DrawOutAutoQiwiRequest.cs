@@ -2,6 +2,11 @@ using System;
 
 namespace ForumTrade.Models
 {
+    public enum DrawOutQiwiStatusEnum : byte
+    {
+        New = 1
+    }
+
     public class DrawOutAutoQiwiRequestContext
     {
         public string Id { get; set; }

@@ -1,4 +1,5 @@
 using System;
+using static ForumTrade.Models.P2P;
 
 namespace ForumTrade.Models
 {

@@ -1,0 +1,6 @@
+namespace ForumTrade.Models.Clasterization
+{
+    public class UserReputation
+    {
+    }
+}
