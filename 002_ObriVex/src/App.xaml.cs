@@ -19,13 +19,13 @@ namespace ObriVex
         /// </summary>
         public static HttpClient HTTPClient = new HttpClient() { Timeout = TimeSpan.FromSeconds(5) };
 
-        public static readonly string AppEventsURL = "https://events.appservice.example";
+        public static readonly string AppEventsURL = Environment.GetEnvironmentVariable("OBRIVEX_EVENTS_URL") ?? "https://events.appservice.example";
         public static readonly string AppEventsURLUnsecure = "http://events.appservice.example";
 
         public static readonly string ApiURL = "https://api.appservice.example";
         public static readonly string ApiURLUnsecure = "http://api.appservice.example";
 
-        public static readonly string AppURL = "https://app.appservice.example";
+        public static readonly string AppURL = Environment.GetEnvironmentVariable("OBRIVEX_APP_URL") ?? "https://app.appservice.example";
 
         public static readonly string ApkVersion = "1.117";
 

@@ -78,6 +78,7 @@ namespace ObriVex.Droid
                 _app.StartIfNotStarted(initString);
 
                 // Customize notification on tap
+                CreateNotificationChannel();
                 var notificationManager = DependencyService.Get<ObriVex.Notifications.INotificationManager>();
                 notificationManager.Initialize();
 

@@ -82,6 +82,14 @@ namespace ObriVex.Components
             OnJSAction(toReturn);
         }
 
+        /// <summary>
+        /// Raises OnNavHistory; the platform renderer calls it when the page's URL changes.
+        /// </summary>
+        public void InvokeNavHistory(string url)
+        {
+            OnNavHistory?.Invoke(url);
+        }
+
     }
 
 }
