@@ -81,25 +81,20 @@ namespace ObriVex.Droid.Services
                             if (line.StartsWith("data:")) OnPush(line.Substring("data:".Length));
                         }
                     }
-
-                    // The stream ended: connect again after the delay below.
-                    await Task.Delay(ReconnectDelay, token);
-                }
-                catch (OperationCanceledException) when (token.IsCancellationRequested)
-                {
-                    return;
                 }
                 catch (Exception)
                 {
-                    // The server can't be reached or dropped the stream: connect again after the delay.
-                    try
-                    {
-                        await Task.Delay(ReconnectDelay, token);
-                    }
-                    catch (OperationCanceledException)
-                    {
-                        return;
-                    }
+                    // Stopped, or the server can't be reached or dropped the stream.
+                }
+
+                try
+                {
+                    // The stream ended: connect again after a while, unless stopped.
+                    await Task.Delay(ReconnectDelay, token);
+                }
+                catch (OperationCanceledException)
+                {
+                    return;
                 }
             }
         }
@@ -109,7 +104,7 @@ namespace ObriVex.Droid.Services
             try
             {
                 var push = HelperSerialization.JSONDeserialization<PushMessage>(json);
-                var config = _configs?.FirstOrDefault(c => c != null && c.Type == push.Type);
+                var config = _configs.FirstOrDefault(c => c.Type == push.Type);
                 if (!_sleeping || config == null) return;
 
                 DependencyService.Get<INotificationManager>().ScheduleNotification(config.Title, config.Message, push.MessageJSON);
