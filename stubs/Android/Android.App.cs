@@ -77,8 +77,6 @@ namespace Android.App
     [Flags]
     public enum StartCommandFlags
     {
-        Redelivery = 1,
-        Retry = 2
     }
 
     public class Service : Context
@@ -89,9 +87,7 @@ namespace Android.App
 
     public enum NotificationImportance
     {
-        Low = 2,
-        Default = 3,
-        High = 4
+        Default = 3
     }
 
     public class NotificationChannel
@@ -105,9 +101,8 @@ namespace Android.App
         public string Id { get; }
         public string Name { get; }
         public string Description { get; set; }
-        public long[] VibrationPattern { get; private set; }
 
-        public void SetVibrationPattern(long[] pattern) => VibrationPattern = pattern;
+        public void SetVibrationPattern(long[] pattern) { }
     }
 
     [Flags]

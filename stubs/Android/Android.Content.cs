@@ -40,12 +40,10 @@ namespace Android.Content
         public Type Component { get; }
         public Android.Net.Uri Data { get; private set; }
         public ClipData ClipData { get; internal set; }
-        public string Type { get; private set; }
-        public List<string> Categories { get; } = new List<string>();
 
         public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
-        public Intent SetType(string type) { Type = type; return this; }
-        public Intent AddCategory(string category) { Categories.Add(category); return this; }
+        public Intent SetType(string type) => this;
+        public Intent AddCategory(string category) => this;
         public Intent PutExtra(string name, bool value) { _extras[name] = value; return this; }
         public Intent PutExtra(string name, int value) { _extras[name] = value; return this; }
         public Intent PutExtra(string name, Intent value) { _extras[name] = value; return this; }
@@ -93,7 +91,6 @@ namespace Android.Content.PM
 
     public enum Permission
     {
-        Denied = -1,
         Granted = 0
     }
 }
@@ -152,9 +149,7 @@ namespace Android.Views
 
     public class Window
     {
-        public WindowManagerFlags Flags { get; private set; }
-
-        public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) => Flags = (Flags & ~mask) | (flags & mask);
+        public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) { }
     }
 }
 

@@ -37,7 +37,7 @@ namespace AndroidHost
 
         public static Host Current { get; private set; }
         public NotificationManager NotificationManager { get; } = new NotificationManager();
-        public HashSet<string> GrantedPermissions { get; } = new HashSet<string>();
+        internal HashSet<string> GrantedPermissions { get; } = new HashSet<string>();
         public Activity Activity { get; private set; }
 
         /// <summary>
