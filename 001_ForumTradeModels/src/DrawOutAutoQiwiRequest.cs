@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 
 namespace ForumTrade.Models
 {
@@ -24,6 +25,9 @@ namespace ForumTrade.Models
 
     public class DrawOutAutoQiwiRequest
     {
+        // Unix time in milliseconds when the first request is made; each new request takes the next number.
+        private static long _lastId = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
+
         public DrawOutAutoQiwiRequest(DrawOutRequest request, decimal valueWithoutFee, string apiName)
         {
             Request = request;
@@ -34,7 +38,7 @@ namespace ForumTrade.Models
                 DrawOutRequestId = request.Id,
                 Status = DrawOutQiwiStatusEnum.New,
                 ValueWithoutFee = valueWithoutFee,
-                Id = ((int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds).ToString()
+                Id = Interlocked.Increment(ref _lastId).ToString()
             };
         }
 

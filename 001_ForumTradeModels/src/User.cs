@@ -48,10 +48,9 @@ namespace ForumTrade.Models
         public static string GetPasswordHash(string password, string nickname)
         {
             string passHashInit = password + nickname + "PASSWORD_SALT_PLACEHOLDER";
-            return BitConverter.ToString(sha256.ComputeHash(Encoding.UTF8.GetBytes(passHashInit))).Replace("-", string.Empty);
+            return BitConverter.ToString(SHA256.HashData(Encoding.UTF8.GetBytes(passHashInit))).Replace("-", string.Empty);
         }
 
-        private static readonly SHA256 sha256 = SHA256.Create();
         private static readonly RandomNumberGenerator restoreCodeRng = RandomNumberGenerator.Create();
         public int Id { get; set; }
         public string Nickname { get; set; }

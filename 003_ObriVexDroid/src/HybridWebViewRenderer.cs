@@ -63,6 +63,7 @@ namespace ObriVex.Droid
 
             public override void DoUpdateVisitedHistory(Android.Webkit.WebView view, string url, bool isReload)
             {
+                ((IWebViewController)_element).CanGoBack = view.CanGoBack();
                 _element.InvokeNavHistory(url);
             }
         }

@@ -79,6 +79,8 @@ namespace Android.Webkit
             _client?.DoUpdateVisitedHistory(this, url, false);
         }
 
+        public bool CanGoBack() => _history.Count > 1;
+
         public void GoBack()
         {
             if (_history.Count < 2) return;

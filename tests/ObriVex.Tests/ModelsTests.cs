@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using ForumTrade.Models;
 using QiwiApiSharp.Entities;
 using Xunit;
@@ -39,6 +40,7 @@ namespace ObriVex.Tests
             Assert.Matches("^[0-9A-F]{64}$", hash);
             Assert.Equal(hash, User.GetPasswordHash("secret", "trader"));
             Assert.NotEqual(hash, User.GetPasswordHash("secret", "other"));
+            Parallel.For(0, 2000, _ => Assert.Equal(hash, User.GetPasswordHash("secret", "trader")));
             Assert.Matches("^[0-9A-F]{4}(-[0-9A-F]{4}){3}$", User.GenerateRestoreCode(new Random()));
         }
 
@@ -102,7 +104,8 @@ namespace ObriVex.Tests
             Assert.Equal(12, drawOut.Context.DrawOutRequestId);
             Assert.Equal(DrawOutQiwiStatusEnum.New, drawOut.Context.Status);
             Assert.Equal(980, drawOut.Context.ValueWithoutFee);
-            Assert.InRange(long.Parse(drawOut.Id), DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 2, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            Assert.Matches("^[0-9]+$", drawOut.Id);
+            Assert.NotEqual(drawOut.Id, new DrawOutAutoQiwiRequest(request, 980, "Toqw").Id);
         }
 
         [Fact]

@@ -49,7 +49,7 @@ namespace ObriVex.Contents
         {
             try
             {
-                if (_hybridWebView is not null) _hybridWebView.GoBack();
+                if (_hybridWebView.CanGoBack) _hybridWebView.GoBack();
                 else Application.Current.Quit();
             }
             catch (Exception e)
@@ -219,15 +219,15 @@ namespace ObriVex.Contents
 
                 if (App.ApkVersion != _apkVersionOnServer)
                 {
-                    Device.BeginInvokeOnMainThread(() =>
+                    await Device.InvokeOnMainThreadAsync(() =>
                     {
                         _hybridWebView = new HybridWebView { Uri = DependencyService.Get<IBaseUrl>().GetAssets() + "/index.html" };
                         _hybridWebView.OnJSAction += HandlerOnJSAction;
                         _hybridWebView.OnNavHistory += HandlerOnNavigated;
                         Content = _hybridWebView;
                     });
-                    // The replacement is queued on the main thread. The delay gives it time to be
-                    // assigned before the script runs against _hybridWebView.
+                    // The replacement has been shown on the main thread. The delay gives the new
+                    // view time to load the start page before the script runs in it.
                     await Task.Delay(1000);
                     await _hybridWebView.EvaluateJavascript("needUpdate();");
                     return;
