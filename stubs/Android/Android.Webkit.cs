@@ -83,7 +83,7 @@ namespace Android.Webkit
 
         public void GoBack()
         {
-            if (_history.Count < 2) return;
+            if (!CanGoBack()) return;
             _history.RemoveAt(_history.Count - 1);
             Host.Print("back to " + Url);
             _client?.DoUpdateVisitedHistory(this, Url, false);
