@@ -68,7 +68,7 @@ namespace ObriVex.Contents
                     case "needUploadAPK":
                         // Fire-and-forget launch. The file name comes from the last version read
                         // from the server and stays empty until a version fetch succeeds.
-                        var _ = Launcher.OpenAsync(new Uri($"{App.AppURL}/apk/{_apkVersionOnServer}.apk"));
+                        _ = Launcher.OpenAsync(new Uri($"{App.AppURL}/apk/{_apkVersionOnServer}.apk"));
                         break;
                     case "externalLink":
                         var jsLinkExternal = HelperSerialization.JSONDeserialization<JSExternalLink>(jsAction.data);
@@ -76,7 +76,7 @@ namespace ObriVex.Contents
                         // Only http and https links leave the app. Any other scheme is dropped
                         // without a report.
                         if (externalUri.Scheme != Uri.UriSchemeHttp && externalUri.Scheme != Uri.UriSchemeHttps) break;
-                        var _2 = Launcher.OpenAsync(externalUri);
+                        _ = Launcher.OpenAsync(externalUri);
                         break;
                     case "internalLink":
                         var jsLinkInternal = HelperSerialization.JSONDeserialization<JSExternalLink>(jsAction.data);
@@ -85,7 +85,7 @@ namespace ObriVex.Contents
                         var internalUri = new Uri($"{App.AppURL}{jsLinkInternal.Link}");
                         var appUri = new Uri($"{App.AppURL}");
                         if (Uri.Compare(internalUri, appUri, UriComponents.SchemeAndServer, UriFormat.Unescaped, StringComparison.OrdinalIgnoreCase) != 0) break;
-                        var _3 = Launcher.OpenAsync(internalUri);
+                        _ = Launcher.OpenAsync(internalUri);
                         break;
                     case "startPolling":
                         // The session id from the page is kept in SID and passed unchanged to the
