@@ -57,14 +57,14 @@ namespace ObriVex.Droid
                 Inst = this; // singleton
                 // Passing the same value as flags and mask turns on these two flags and leaves all
                 // other window flags unchanged.
-                var parms = WindowManagerFlags.ShowWhenLocked | WindowManagerFlags.KeepScreenOn;
-                this.Window.SetFlags(parms, parms);
+                var windowFlags = WindowManagerFlags.ShowWhenLocked | WindowManagerFlags.KeepScreenOn;
+                this.Window.SetFlags(windowFlags, windowFlags);
 
                 Platform.Init(this, savedInstanceState);
                 global::Xamarin.Forms.Forms.Init(this, savedInstanceState);
                 // The app is created only after the microphone prompt resolves. The returned
                 // status is ignored, so startup continues whether or not access was granted.
-                await CheckAndRequestLocationPermission();
+                await CheckAndRequestMicrophonePermission();
                 _app = new App();
                 // Without a data URI the app starts with an empty string, and LastInitData keeps
                 // its previous value.
@@ -86,7 +86,7 @@ namespace ObriVex.Droid
                 {
                     // The default of 0 means "no extra", so a notification with id 0 is never
                     // cancelled here.
-                    int notificationId = Inst.Intent.GetIntExtra("NotificationPendingIntentId", 0);
+                    int notificationId = Inst.Intent.GetIntExtra(AndroidNotificationManager.NotificationIdKey, 0);
                     if (notificationId != 0)
                         notificationManager.CancelNotification(notificationId);
                 }
@@ -133,16 +133,16 @@ namespace ObriVex.Droid
                 }
                 else if(intent.ClipData != null) // множественный выбор
                 {
-                    List<Android.Net.Uri> s = new List<Android.Net.Uri>();
+                    List<Android.Net.Uri> results = new List<Android.Net.Uri>();
                     for (int i = 0; i < intent.ClipData.ItemCount; i++)
-                        s.Add(intent.ClipData.GetItemAt(i).Uri);
+                        results.Add(intent.ClipData.GetItemAt(i).Uri);
 
-                    if (s.Count == 0)
+                    if (results.Count == 0)
                     {
                         mUploadMessage.OnReceiveValue(new Android.Net.Uri[] { });
                         return;
                     }
-                    mUploadMessage.OnReceiveValue(s.ToArray());
+                    mUploadMessage.OnReceiveValue(results.ToArray());
                     mUploadMessage = null;
                 }
                 else
@@ -151,7 +151,7 @@ namespace ObriVex.Droid
             }
         }
 
-        public async Task<PermissionStatus> CheckAndRequestLocationPermission()
+        public async Task<PermissionStatus> CheckAndRequestMicrophonePermission()
         {
             var status = await Permissions.CheckStatusAsync<Permissions.Microphone>();
             if (status == PermissionStatus.Granted)
@@ -183,7 +183,7 @@ namespace ObriVex.Droid
                 return;
             }
 
-            var channel = new NotificationChannel("FirebasePushNotificationChannel2", "General2", NotificationImportance.Default)
+            var channel = new NotificationChannel(AndroidNotificationManager.ChannelId, "General2", NotificationImportance.Default)
             {
                 Description = "Firebase Cloud Messages appear in this channel"
             };
